@@ -1,0 +1,278 @@
+#region Imports
+
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.OracleClient;
+using System.Linq;
+
+using PxLibrary.Interface;
+using PxLibrary.Models;
+using PxLibrary.Resource;
+
+#endregion
+
+namespace PxLibrary.Providers
+{
+    /// <summary>
+    /// SQL Server provider. Each call builds its own connection from OraConnectionString, which
+    /// reads the shared settings in UtilConn.Data.Connection at call time.
+    /// </summary>
+    [Serializable()]
+    internal class Oracle : Connection
+    {
+        //Criação do Objeto de Connection
+        private OracleConnection oracleConnection;
+
+        /// <summary>
+        /// Adaptação do comando para a import 
+        /// </summary>
+        /// <returns>Object DataAdapter()</returns>
+        public object Adapter()
+        {
+            return new OracleDataAdapter();
+        }
+
+        /// <summary>
+        /// Armazena o Comando de Script em um Command()
+        /// </summary>
+        /// <param name="command">Comando de Script</param>
+        /// <param name="Connection">Conexão com a base</param>
+        /// <returns>Object Command()</returns>
+        public object Command(string command, object Connection)
+        {
+            return new OracleCommand(command, (OracleConnection)Connection);
+        }
+
+        /// <summary>
+        /// Conexão com o banco
+        /// </summary>
+        /// <param name="conn">Assinatura da conexão a ser conectada</param>
+        /// <returns>Connection Object</returns>
+        public object DbConnection(ConnectionString conn)
+        {
+            return new OracleConnection(conn.ConnectionString());
+        }
+
+        /// <summary>
+        /// Execução de comando ExecuteNonQuery
+        /// </summary>
+        /// <param name="query">Script na forma de string</param>
+        /// <returns>Object</returns>
+        public object ExecuteNonQuery(string query)
+        {
+            object ret = null;
+
+            OraConnectionString stringconnection = new OraConnectionString();
+            using (var connection = oracleConnection = (OracleConnection)DbConnection(stringconnection))
+            {
+                using (OracleCommand command = (OracleCommand)Command(query, oracleConnection))
+                {
+                    oracleConnection.Open();
+                    ret = command.ExecuteNonQuery();
+                }
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Executa a transação e elava a BBDD
+        /// </summary>
+        /// <param name="query">List passada como string</param>
+        /// <returns>Object å ser convertido</returns>
+        public object Execute(string query)
+        {
+            object ret = null;
+
+            OraConnectionString stringconnection = new OraConnectionString();
+            using (var connection = oracleConnection = (OracleConnection)DbConnection(stringconnection))
+            {
+                using (OracleCommand command = (OracleCommand)Command(query, oracleConnection))
+                {
+                    //Abre conexão
+                    oracleConnection.Open();
+
+                    //Retorna os dados em ExecuteReader
+                    ret = command.ExecuteReader();
+                }
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Executa a transação e elava a BBDD mantendo a comunicação
+        /// </summary>
+        /// <param name="query">List passada como string</param>
+        /// <returns>Object å ser convertido</returns>
+        public object ExecuteOpenConnection(string query)
+        {
+            OraConnectionString stringconnection = new OraConnectionString();
+            oracleConnection = (OracleConnection)this.DbConnection(stringconnection);
+
+            oracleConnection.Open();
+
+            return ((OracleCommand)Command(query, oracleConnection)).ExecuteReader();
+        }
+
+        /// <summary>
+        /// Execução de Imagens
+        /// </summary>
+        /// <param name="query"></param>
+        /// <param name="parametros"></param>
+        /// <returns></returns>
+        public object ExecuteUpdImage(string query, Dictionary<string, byte[]> parametros)
+        {
+            object ret = null;
+
+            OraConnectionString stringconnection = new OraConnectionString();
+            using (var connection = oracleConnection = (OracleConnection)DbConnection(stringconnection))
+            {
+                using (OracleCommand command = (OracleCommand)Command(query, oracleConnection))
+                {
+                    //Abre conexão
+                    oracleConnection.Open();
+
+                    //Cria os Parametros
+                    foreach (KeyValuePair<string, byte[]> i in parametros)
+                        command.Parameters.Add(new OracleParameter(i.Key, i.Value));
+
+                    //Executa
+                    ret = command.ExecuteReader();
+                }
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Execução de script de Update
+        /// </summary>
+        /// <param name="parametros">parametro da Classe DtoUpdate</param>
+        /// <returns>Object</returns>
+        public object ExecuteUpdate(DtoUpdate parametros)
+        {
+            OracleDataReader ret = null;
+
+            OraConnectionString stringconnection = new OraConnectionString();
+
+            using (var connection = oracleConnection = (OracleConnection)DbConnection(stringconnection))
+            {
+                using (OracleCommand command = (OracleCommand)Command(parametros.query, oracleConnection))
+                {
+                    //Abre conexão
+                    oracleConnection.Open();
+
+                    //Parametros dos campos da tabela que esta desbloqueando 
+                    //Utilizado no trigger para para gravar o registro
+                    foreach (Parametro item in parametros.parametros.OrderBy(x => x.ordem))
+                    {
+                        switch (item.tipo)
+                        {
+                            case "string":
+                                command.Parameters.Add(new OracleParameter(item.coluna, item.valor));
+                                break;
+
+                            case "int":
+                                command.Parameters.Add(new OracleParameter(item.coluna, int.Parse(item.valor)));
+                                break;
+
+                            case "float":
+                                command.Parameters.Add(new OracleParameter(item.coluna, float.Parse(item.valor)));
+                                break;
+
+                            case "datetime":
+                                command.Parameters.Add(new OracleParameter(item.coluna, DateTime.Parse(item.valor)));
+                                break;
+
+                            case "bool":
+                                command.Parameters.Add(new OracleParameter(item.coluna, bool.Parse(item.valor)));
+                                break;
+
+                            case "binary":
+                                byte[] data = null;
+
+                                if (item.path.Length == 0)
+                                    command.Parameters.Add(new OracleParameter(item.coluna, UtilConn.StringToBinary(item.valor)));
+                                else
+                                {
+                                    data = UtilConn.Data.ReadFile(item.path);
+
+                                    command.Parameters.Add(new OracleParameter(item.coluna, data));
+                                }
+
+                                break;
+                        }
+                    }
+
+                    //Chaves da Tabela que esta desbloqueando
+                    foreach (Chave item in parametros.chave.OrderBy(x => x.ordem))
+                    {
+                        switch (item.tipo)
+                        {
+                            case "string":
+                                command.Parameters.Add(new OracleParameter(item.coluna, item.valor));
+                                break;
+
+                            case "int":
+                                command.Parameters.Add(new OracleParameter(item.coluna, int.Parse(item.valor)));
+                                break;
+
+                            case "float":
+                                command.Parameters.Add(new OracleParameter(item.coluna, float.Parse(item.valor)));
+                                break;
+
+                            case "datetime":
+                                command.Parameters.Add(new OracleParameter(item.coluna, DateTime.Parse(item.valor)));
+                                break;
+
+                            case "bool":
+                                command.Parameters.Add(new OracleParameter(item.coluna, bool.Parse(item.valor)));
+                                break;
+                        }
+                    }
+
+                    //Executa
+                    ret = command.ExecuteReader();
+                }
+            }
+            return ret == null ? 0 : ret.RecordsAffected;
+        }
+
+        /// <summary>
+        /// Aplica os comandos de DataSet
+        /// </summary>
+        /// <param name="query">List Transformada em string</param>
+        /// <returns>DataSet</returns>
+        public DataSet Data(string query)
+        {
+            DataSet ds = new DataSet();
+            
+            OracleDataAdapter oracleDataAdapter = (OracleDataAdapter)this.Adapter();
+
+            OraConnectionString stringconnection = new OraConnectionString();
+
+            using (var connection = oracleConnection = (OracleConnection)this.DbConnection(stringconnection))
+            {
+                using (OracleCommand oracleCommand = (OracleCommand)this.Command(query, oracleConnection))
+                {
+                    oracleDataAdapter.SelectCommand = oracleCommand;
+                    oracleConnection.Open();
+                    oracleDataAdapter.Fill(ds); 
+                }
+            }
+            return ds;
+        }
+
+        /// <summary>
+        /// Encerram as conexões com a Oracle
+        /// </summary>
+        public void Disconnect()
+        {
+            try
+            {
+                oracleConnection.Close();
+            }
+            catch (Exception)
+            {}
+        }
+    }
+}
