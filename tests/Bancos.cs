@@ -25,7 +25,7 @@ namespace PxLibrary.Tests
         /// <summary>
         /// As linhas de cada teoria: um dbms por linha
         /// </summary>
-        public static readonly TheoryData<string> Todos = new TheoryData<string> { "oracle" };
+        public static readonly TheoryData<string> Todos = new TheoryData<string> { "oracle", "odbc" };
 
         /// <summary>
         /// Os seis valores de conexão do dbms
@@ -34,6 +34,9 @@ namespace PxLibrary.Tests
         {
             switch (dbms)
             {
+                case "odbc":
+                    return new[] { "", Usuario, senha, "", dbms, "PxLibrary" };
+
                 default:
                     return new[] { Path.Combine(Path.GetTempPath(), "pxlibrary-oracle.db"), Usuario, senha, "pxlibrary", dbms, "" };
             }

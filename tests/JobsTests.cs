@@ -112,7 +112,8 @@ namespace PxLibrary.Tests
             smart.ExecuteUpdImage("UPDATE pessoa SET foto = " + Bancos.P(dbms, "foto") + " WHERE id = 1",
                 new Dictionary<string, byte[]> { { "foto", imagem } });
 
-            Assert.Equal(imagem, (byte[])smart.getDataSet("SELECT foto FROM pessoa WHERE id = 1").Tables[0].Rows[0][0]);
+            // hex() do SQLite: o driver ODBC entrega BLOB como texto
+            Assert.Equal(Convert.ToHexString(imagem), smart.getArrayList("SELECT hex(foto) FROM pessoa WHERE id = 1").Cast<string[]>().Single()[0]);
         }
 
         [Theory, MemberData(nameof(Bancos.Todos), MemberType = typeof(Bancos))]

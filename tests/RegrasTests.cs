@@ -64,9 +64,8 @@ namespace PxLibrary.Tests
 
                 Assert.Equal(1, smart.ExecuteUpdate(dto));
 
-                var linha = smart.getDataSet("SELECT nome, foto FROM pessoa WHERE id = 1").Tables[0].Rows[0];
-                Assert.Equal("0100000101100010", linha["nome"].ToString());
-                Assert.Equal(new byte[] { 0, 1, 2, 255 }, (byte[])linha["foto"]);
+                string[] linha = smart.getArrayList("SELECT nome, hex(foto) FROM pessoa WHERE id = 1").Cast<string[]>().Single();
+                Assert.Equal(new[] { "0100000101100010", "000102FF" }, linha);
             }
             finally
             {
