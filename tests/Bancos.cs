@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using PxLibrary.Dados;
+using PxLibrary.Stubs.SqlServer;
 using Xunit;
 
 #endregion
@@ -25,7 +26,13 @@ namespace PxLibrary.Tests
         /// <summary>
         /// As linhas de cada teoria: um dbms por linha
         /// </summary>
-        public static readonly TheoryData<string> Todos = new TheoryData<string> { "oracle", "odbc" };
+        public static readonly TheoryData<string> Todos = new TheoryData<string> { "oracle", "odbc", "mssql" };
+
+        /// <summary>
+        /// O substituto do SQL Server, iniciado uma vez para a execução numa porta livre de 127.0.0.1
+        /// </summary>
+        private static readonly Lazy<int> porta = new Lazy<int>(() =>
+            new TdsServer(0, Path.Combine(Path.GetTempPath(), "pxlibrary-mssql"), Usuario, Senha).Start());
 
         /// <summary>
         /// Os seis valores de conexão do dbms
@@ -34,6 +41,9 @@ namespace PxLibrary.Tests
         {
             switch (dbms)
             {
+                case "mssql":
+                    return new[] { "127.0.0.1," + porta.Value, Usuario, senha, "pxlibrary", dbms, "" };
+
                 case "odbc":
                     return new[] { "", Usuario, senha, "", dbms, "PxLibrary" };
 

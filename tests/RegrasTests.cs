@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -41,6 +42,16 @@ namespace PxLibrary.Tests
             {
                 File.Delete(ini);
             }
+        }
+
+        [Fact]
+        public void Senha_errada_recusa_o_login_do_sql_server()
+        {
+            Smart smart = Bancos.Conectar("mssql", "errada");
+
+            SqlException erro = Assert.Throws<SqlException>(() => smart.getArrayList("SELECT 1"));
+
+            Assert.Equal(18456, erro.Number);
         }
 
         [Theory, MemberData(nameof(Bancos.Todos), MemberType = typeof(Bancos))]
