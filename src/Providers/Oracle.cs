@@ -15,8 +15,8 @@ using PxLibrary.Resource;
 namespace PxLibrary.Providers
 {
     /// <summary>
-    /// SQL Server provider. Each call builds its own connection from OraConnectionString, which
-    /// reads the shared settings in UtilConn.Data.Connection at call time.
+    /// Provider Oracle. Cada chamada monta a sua conexão pela OraConnectionString, com as
+    /// configurações de UtilConn.Data.Connection. O SQL se refere aos parametros como :coluna.
     /// </summary>
     [Serializable()]
     internal class Oracle : Connection

@@ -364,7 +364,7 @@ namespace PxLibrary.Stubs.SqlServer
             {
                 resposta = Resposta(w =>
                 {
-                    Erro(w, 50000, 16, ex is SqliteException ? ex.Message : ex.ToString());
+                    Erro(w, 50000, 16, ex.Message);
                     Done(w, rpc ? (byte)0xFE : (byte)0xFD, 0x02, 0, 0);
                 });
             }
