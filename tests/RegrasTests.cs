@@ -6,7 +6,6 @@ using System.Data.Common;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
-using System.Text;
 using PxLibrary.Dados;
 using PxLibrary.Models;
 using Xunit;
