@@ -1,6 +1,7 @@
 #region Imports
 
 using System;
+using System.Data;
 using PxLibrary.Dados;
 
 #endregion
@@ -32,7 +33,7 @@ namespace PxLibrary.Example
                         foreach (string[] linha in smart.getArrayList(args[i]))
                             Console.WriteLine(string.Join(" | ", linha));
                     else
-                        smart.Execute(args[i]);
+                        ((IDataReader)smart.Execute(args[i])).Close();
                 }
                 catch (Exception ex)
                 {

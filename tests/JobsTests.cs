@@ -26,8 +26,12 @@ namespace PxLibrary.Tests
             Smart pelaModel = new Smart(new DataConn(v[0], v[1], v[2], v[3], v[4], v[5]));
             Assert.Equal("1", pelaModel.getArrayList("SELECT 1").Cast<string[]>().Single()[0]);
 
-            Smart pelosParametros = Bancos.Conectar(dbms);
+            Smart pelosParametros = Bancos.Tabela(dbms);
             Assert.Equal("1", pelosParametros.getArrayList("SELECT 1").Cast<string[]>().Single()[0]);
+
+            // uma segunda instância, para outro banco, não muda a conexão da primeira
+            new Smart(dbms == "mssql" ? v[0] : v[0] + ".outro", v[1], v[2], "outro", dbms, "Outro");
+            Assert.Equal(2, pelosParametros.getArrayList("SELECT id FROM pessoa").Count);
         }
 
         [Theory, MemberData(nameof(Bancos.Todos), MemberType = typeof(Bancos))]
@@ -38,14 +42,14 @@ namespace PxLibrary.Tests
             File.WriteAllText(ini, "[PXLIBRARY]\nLogPass=mBYvN12YBLYygpqOBGub/Q==\nLogPass2=mBYvN12YBLYygpqOBGub/Q==\n");
             try
             {
-                Smart smart = Bancos.Conectar(dbms, "errada");
-                Assert.Equal(Bancos.Senha, UtilConn.Data.Connection.LogPass);
-                Assert.Equal("1", smart.getArrayList("SELECT 1").Cast<string[]>().Single()[0]);
-
                 string[] v = Bancos.Valores(dbms, "errada");
-                smart = new Smart(new DataConn("2", v[0], v[1], v[2], v[3], v[4], v[5]));
-                Assert.Equal(Bancos.Senha, UtilConn.Data.Connection.LogPass);
-                Assert.Equal("1", smart.getArrayList("SELECT 1").Cast<string[]>().Single()[0]);
+                DataConn conn = new DataConn(v[0], v[1], v[2], v[3], v[4], v[5]);
+                Assert.Equal(Bancos.Senha, conn.LogPass);
+                Assert.Equal("1", new Smart(conn).getArrayList("SELECT 1").Cast<string[]>().Single()[0]);
+
+                conn = new DataConn("2", v[0], v[1], v[2], v[3], v[4], v[5]);
+                Assert.Equal(Bancos.Senha, conn.LogPass);
+                Assert.Equal("1", new Smart(conn).getArrayList("SELECT 1").Cast<string[]>().Single()[0]);
             }
             finally
             {
@@ -101,6 +105,13 @@ namespace PxLibrary.Tests
             smart.Execute("UPDATE pessoa SET nome = 'Carla' WHERE id = 2");
 
             Assert.Equal("Carla", smart.getArrayList("SELECT nome FROM pessoa WHERE id = 2").Cast<string[]>().Single()[0]);
+
+            // o leitor devolvido se lê, e fechá-lo fecha a conexão
+            using (IDataReader reader = (IDataReader)smart.Execute("SELECT nome FROM pessoa ORDER BY id"))
+            {
+                Assert.True(reader.Read());
+                Assert.Equal("Ana", reader.GetValue(0).ToString());
+            }
         }
 
         [Theory, MemberData(nameof(Bancos.Todos), MemberType = typeof(Bancos))]

@@ -25,17 +25,13 @@ namespace PxLibrary.Tests
         {
             string ini = Path.Combine(AppContext.BaseDirectory, "PxLibrary.ini");
 
-            new Smart("srv", "px", "argumento", "db", "oracle", "");
-            Assert.Equal("argumento", UtilConn.Data.Connection.LogPass);
+            Assert.Equal("argumento", new DataConn("srv", "px", "argumento", "db", "oracle", "").LogPass);
 
             File.WriteAllText(ini, "[OUTRA]\nLogPass=mBYvN12YBLYygpqOBGub/Q==\n[pxlibrary]\nlogpass=\nlogpass3=mBYvN12YBLYygpqOBGub/Q==\n");
             try
             {
-                new Smart("srv", "px", "argumento", "db", "oracle", "");
-                Assert.Equal("argumento", UtilConn.Data.Connection.LogPass);
-
-                new Smart(new DataConn("3", "srv", "px", "argumento", "db", "oracle", ""));
-                Assert.Equal(Bancos.Senha, UtilConn.Data.Connection.LogPass);
+                Assert.Equal("argumento", new DataConn("srv", "px", "argumento", "db", "oracle", "").LogPass);
+                Assert.Equal(Bancos.Senha, new DataConn("3", "srv", "px", "argumento", "db", "oracle", "").LogPass);
             }
             finally
             {
@@ -74,8 +70,9 @@ namespace PxLibrary.Tests
 
                 Assert.Equal(1, smart.ExecuteUpdate(dto));
 
-                string[] linha = smart.getArrayList("SELECT nome, hex(foto) FROM pessoa WHERE id = 1").Cast<string[]>().Single();
-                Assert.Equal(new[] { "0100000101100010", "000102FF" }, linha);
+                string[] linha = smart.getArrayList("SELECT hex(nome), hex(foto) FROM pessoa WHERE id = 1").Cast<string[]>().Single();
+                // o texto vai como os bytes dele
+                Assert.Equal(new[] { "4162", "000102FF" }, linha);
             }
             finally
             {

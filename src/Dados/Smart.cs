@@ -33,8 +33,7 @@ namespace PxLibrary.Dados
         /// <param name="dataConn">DataCon</param>
         public Smart(DataConn dataConn)
         {
-            // This replaces the process-wide connection settings used by every provider.
-            UtilConn.Data.Connection = dataConn;
+            this.dataConn = dataConn;
             Start();
         }
 
@@ -50,7 +49,7 @@ namespace PxLibrary.Dados
         public Smart(string servername, string userid, string logpass, string databas, string dbms, string dsn)
         {
             DataConn instance = new DataConn(servername, userid, logpass, databas, dbms, dsn);
-            UtilConn.Data.Connection = instance;
+            this.dataConn = instance;
             Start();
         }
 
@@ -62,28 +61,31 @@ namespace PxLibrary.Dados
             // Only the first three letters, uppercased, are compared: "mssql" gives MSS and "odbc"
             // gives ODB. Any other value goes to Oracle. A DBMS shorter than three characters
             // throws ArgumentOutOfRangeException, and a null one throws NullReferenceException.
-            switch (UtilConn.Data.Connection.DBMS.Substring(0, 3).ToUpper())
+            switch (this.dataConn.DBMS.Substring(0, 3).ToUpper())
             {
                 case "ODB":
                     // The providers build their own connection strings. This field is not read
                     // anywhere in this class.
-                    this.connectionString = new OdbcConnectionString();
-                    this.connection = new Odbc();
+                    this.connectionString = new OdbcConnectionString(this.dataConn);
+                    this.connection = new Odbc(this.dataConn);
                     break;
 
                 case "MSS": //sqlserver
-                    this.connectionString = new MsSqlConnectionString();
-                    this.connection = new MsSql();
+                    this.connectionString = new MsSqlConnectionString(this.dataConn);
+                    this.connection = new MsSql(this.dataConn);
                     break;
 
                 default: //oracle == default
-                    this.connectionString = new OraConnectionString();
-                    this.connection = new Oracle();
+                    this.connectionString = new OraConnectionString(this.dataConn);
+                    this.connection = new Oracle(this.dataConn);
                     break;
             }
         }
 
 
+
+        //valores de conexão desta instância, passados ao provider
+        private DataConn dataConn;
 
         //connection criada como controle 
         private Connection connection;
@@ -100,10 +102,15 @@ namespace PxLibrary.Dados
         public ArrayList getArrayList(string query)
         {
             // ReaderToArray reads the reader to the end before Disconnect closes the connection
-            // left open by ExecuteOpenConnection.
-            var lista = UtilConn.Data.ReaderToArray((IDataReader)this.connection.ExecuteOpenConnection(query));
-            this.connection.Disconnect();
-            return lista;
+            // left open by ExecuteOpenConnection, also when the query or the reading fails.
+            try
+            {
+                return UtilConn.Data.ReaderToArray((IDataReader)this.connection.ExecuteOpenConnection(query));
+            }
+            finally
+            {
+                this.connection.Disconnect();
+            }
         }
 
         /// <summary>
@@ -166,7 +173,8 @@ namespace PxLibrary.Dados
         /// </summary>
         public void Disconnect()
         {
-            // This closes only the connection made most recently by this instance's provider.
+            // This closes only the connection left open by this instance's most recent
+            // ExecuteOpenConnection or getIDataReader.
             this.connection.Disconnect();
         }
     }

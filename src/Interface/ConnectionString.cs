@@ -8,8 +8,7 @@ using PxLibrary.Util;
 namespace PxLibrary.Interface
 {
     /// <summary>
-    /// Implementations read UtilConn.Data.Connection each time they are called, so settings changed
-    /// later apply to the next connection.
+    /// Implementations read the DataConn given to their constructor each time they are called.
     /// </summary>
     internal interface ConnectionString
 

@@ -37,8 +37,8 @@ namespace PxLibrary.Models
         }
 
         /// <summary>
-        /// There is a single shared setting for the whole process. Building any Smart replaces it
-        /// for every other instance and provider.
+        /// A single shared setting for the whole process. Smart does not use it: each instance keeps
+        /// its own DataConn and hands it to its provider.
         /// </summary>
         private DataConn _connectionString;
 

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Text;
 
 using PxLibrary.Interface;
 using PxLibrary.Models;
@@ -15,14 +16,26 @@ using PxLibrary.Resource;
 namespace PxLibrary.Providers
 {
     /// <summary>
-    /// SQL Server provider. Each call builds its own connection from MsSqlConnectionString, which
-    /// reads the shared settings in UtilConn.Data.Connection at call time.
+    /// SQL Server provider. Each call builds its own connection from MsSqlConnectionString, with
+    /// the settings of the Smart that created this provider.
     /// </summary>
     [Serializable()]
     internal class MsSql : Connection
     {
         //Criação do Objeto de Connection
         private SqlConnection sqlConnection;
+
+        //Valores de conexão do Smart que criou o provider
+        private DataConn dataConn;
+
+        /// <summary>
+        /// Provider com os valores de conexão recebidos do Smart
+        /// </summary>
+        /// <param name="dataConn">Valores de conexão</param>
+        public MsSql(DataConn dataConn)
+        {
+            this.dataConn = dataConn;
+        }
 
         /// <summary>
         /// Adaptação do comando para a import 
@@ -65,14 +78,12 @@ namespace PxLibrary.Providers
         {
             object ret = null;
 
-            MsSqlConnectionString stringconnection = new MsSqlConnectionString();
-            // The sqlConnection field is overwritten on every call, so Disconnect only ever closes
-            // the connection made most recently by this instance.
-            using (var connection = sqlConnection = (SqlConnection)DbConnection(stringconnection))
+            MsSqlConnectionString stringconnection = new MsSqlConnectionString(dataConn);
+            using (var connection = (SqlConnection)DbConnection(stringconnection))
             {
-                using (SqlCommand command = (SqlCommand)Command(query, sqlConnection))
+                using (SqlCommand command = (SqlCommand)Command(query, connection))
                 {
-                    sqlConnection.Open();
+                    connection.Open();
                     ret = command.ExecuteNonQuery();
                 }
             }
@@ -88,17 +99,24 @@ namespace PxLibrary.Providers
         {
             object ret = null;
 
-            MsSqlConnectionString stringconnection = new MsSqlConnectionString();
-            using (var connection = sqlConnection = (SqlConnection)DbConnection(stringconnection))
+            MsSqlConnectionString stringconnection = new MsSqlConnectionString(dataConn);
+            // O leitor devolvido fica com a conexão, que se fecha quando ele é fechado
+            var connection = (SqlConnection)DbConnection(stringconnection);
+            try
             {
-                using (SqlCommand command = (SqlCommand)Command(query, sqlConnection))
+                using (SqlCommand command = (SqlCommand)Command(query, connection))
                 {
                     //Abre conexão
-                    sqlConnection.Open();
+                    connection.Open();
 
                     //Retorna os dados em ExecuteReader
-                    ret = command.ExecuteReader();
+                    ret = command.ExecuteReader(CommandBehavior.CloseConnection);
                 }
+            }
+            catch
+            {
+                connection.Dispose();
+                throw;
             }
             return ret;
         }
@@ -110,7 +128,7 @@ namespace PxLibrary.Providers
         /// <returns>Object å ser convertido</returns>
         public object ExecuteOpenConnection(string query)
         {
-            MsSqlConnectionString stringconnection = new MsSqlConnectionString();
+            MsSqlConnectionString stringconnection = new MsSqlConnectionString(dataConn);
             // The connection stays open in the field after this returns. The caller must read the
             // reader and then call Disconnect, as Smart.getArrayList does. A second call before
             // Disconnect replaces the reference held in the field.
@@ -133,21 +151,28 @@ namespace PxLibrary.Providers
             // dictionary throws when it is enumerated.
             object ret = null;
 
-            MsSqlConnectionString stringconnection = new MsSqlConnectionString();
-            using (var connection = sqlConnection = (SqlConnection)DbConnection(stringconnection))
+            MsSqlConnectionString stringconnection = new MsSqlConnectionString(dataConn);
+            // O leitor devolvido fica com a conexão, que se fecha quando ele é fechado
+            var connection = (SqlConnection)DbConnection(stringconnection);
+            try
             {
-                using (SqlCommand command = (SqlCommand)Command(query, sqlConnection))
+                using (SqlCommand command = (SqlCommand)Command(query, connection))
                 {
                     //Abre conexão
-                    sqlConnection.Open();
+                    connection.Open();
 
                     //Cria os Parametros
                     foreach (KeyValuePair<string, byte[]> i in parametros)
                         command.Parameters.Add(new SqlParameter(i.Key, i.Value));
 
                     //Executa
-                    ret = command.ExecuteReader();
+                    ret = command.ExecuteReader(CommandBehavior.CloseConnection);
                 }
+            }
+            catch
+            {
+                connection.Dispose();
+                throw;
             }
             return ret;
         }
@@ -161,14 +186,14 @@ namespace PxLibrary.Providers
         {
             SqlDataReader ret = null;
 
-            MsSqlConnectionString stringconnection = new MsSqlConnectionString();
+            MsSqlConnectionString stringconnection = new MsSqlConnectionString(dataConn);
 
-            using (var connection = sqlConnection = (SqlConnection)DbConnection(stringconnection))
+            using (var connection = (SqlConnection)DbConnection(stringconnection))
             {
-                using (SqlCommand command = (SqlCommand)Command(parametros.query, sqlConnection))
+                using (SqlCommand command = (SqlCommand)Command(parametros.query, connection))
                 {
                     //Abre conexão
-                    sqlConnection.Open();
+                    connection.Open();
 
                     //Parametros dos campos da tabela que esta desbloqueando 
                     //Utilizado no trigger para para gravar o registro
@@ -202,11 +227,10 @@ namespace PxLibrary.Providers
                             case "binary":
                                 byte[] data = null;
 
-                                // With an empty path, valor becomes a text of '0' and '1' digits,
-                                // eight per character; for example "A" gives "01000001". A null
+                                // With an empty path, the UTF-8 bytes of valor are sent. A null
                                 // path throws NullReferenceException.
                                 if (item.path.Length == 0)
-                                    command.Parameters.Add(new SqlParameter(item.coluna, UtilConn.StringToBinary(item.valor)));
+                                    command.Parameters.Add(new SqlParameter(item.coluna, Encoding.UTF8.GetBytes(item.valor)));
                                 else
                                 {
                                     // With a path, the whole file at that path is sent as the
@@ -271,16 +295,16 @@ namespace PxLibrary.Providers
             // queries.
             SqlDataAdapter sqlDataAdapter = (SqlDataAdapter)this.Adapter();
 
-            MsSqlConnectionString stringconnection = new MsSqlConnectionString();
+            MsSqlConnectionString stringconnection = new MsSqlConnectionString(dataConn);
 
-            using (var connection = sqlConnection = (SqlConnection)this.DbConnection(stringconnection))
+            using (var connection = (SqlConnection)this.DbConnection(stringconnection))
             {
-                using (SqlCommand sqlCommand = (SqlCommand)this.Command(query, sqlConnection))
+                using (SqlCommand sqlCommand = (SqlCommand)this.Command(query, connection))
                 {
                     sqlDataAdapter.SelectCommand = sqlCommand;
                     // The connection is opened before Fill, and the using block closes it again
                     // afterwards.
-                    sqlConnection.Open();
+                    connection.Open();
                     sqlDataAdapter.Fill(ds); 
                 }
             }

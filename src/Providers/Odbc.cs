@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Odbc;
 using System.Linq;
+using System.Text;
 
 using PxLibrary.Interface;
 using PxLibrary.Models;
@@ -17,13 +18,25 @@ namespace PxLibrary.Providers
 {
     /// <summary>
     /// ODBC provider. Each call builds its own connection from OdbcConnectionString, using the
-    /// shared settings in UtilConn.Data.Connection.
+    /// settings of the Smart that created this provider.
     /// </summary>
     [Serializable()]
     internal class Odbc : Connection
     {
         //Criação do Objeto de Connection
         private OdbcConnection odbcConnection;
+
+        //Valores de conexão do Smart que criou o provider
+        private DataConn dataConn;
+
+        /// <summary>
+        /// Provider com os valores de conexão recebidos do Smart
+        /// </summary>
+        /// <param name="dataConn">Valores de conexão</param>
+        public Odbc(DataConn dataConn)
+        {
+            this.dataConn = dataConn;
+        }
 
         /// <summary>
         /// Adaptação do comando para a import 
@@ -66,14 +79,12 @@ namespace PxLibrary.Providers
         {
             object ret = null;
 
-            OdbcConnectionString stringconnection = new OdbcConnectionString();
-            // The odbcConnection field is overwritten on every call, so Disconnect only acts on
-            // the most recent connection.
-            using (var connection = odbcConnection = (OdbcConnection)DbConnection(stringconnection))
+            OdbcConnectionString stringconnection = new OdbcConnectionString(dataConn);
+            using (var connection = (OdbcConnection)DbConnection(stringconnection))
             {
-                using (OdbcCommand command = (OdbcCommand)Command(query, odbcConnection))
+                using (OdbcCommand command = (OdbcCommand)Command(query, connection))
                 {
-                    odbcConnection.Open();
+                    connection.Open();
                     ret = command.ExecuteNonQuery();
                 }
             }
@@ -89,17 +100,24 @@ namespace PxLibrary.Providers
         {
             object ret = null;
 
-            OdbcConnectionString stringconnection = new OdbcConnectionString();
-            using (var connection = odbcConnection = (OdbcConnection)DbConnection(stringconnection))
+            OdbcConnectionString stringconnection = new OdbcConnectionString(dataConn);
+            // O leitor devolvido fica com a conexão, que se fecha quando ele é fechado
+            var connection = (OdbcConnection)DbConnection(stringconnection);
+            try
             {
-                using (OdbcCommand command = (OdbcCommand)Command(query, odbcConnection))
+                using (OdbcCommand command = (OdbcCommand)Command(query, connection))
                 {
                     //Abre conexão
-                    odbcConnection.Open();
+                    connection.Open();
 
                     //Retorna os dados em ExecuteReader
-                    ret = command.ExecuteReader();
+                    ret = command.ExecuteReader(CommandBehavior.CloseConnection);
                 }
+            }
+            catch
+            {
+                connection.Dispose();
+                throw;
             }
             return ret;
         }
@@ -111,7 +129,7 @@ namespace PxLibrary.Providers
         /// <returns>Object å ser convertido</returns>
         public object ExecuteOpenConnection(string query)
         {
-            OdbcConnectionString stringconnection = new OdbcConnectionString();
+            OdbcConnectionString stringconnection = new OdbcConnectionString(dataConn);
 
             // The connection is left open in the field. The caller must finish with the reader and
             // then call Disconnect. Calling this again first replaces the reference.
@@ -135,21 +153,28 @@ namespace PxLibrary.Providers
             // the dictionary's enumeration order must match the ? markers in the query.
             object ret = null;
 
-            OdbcConnectionString stringconnection = new OdbcConnectionString();
-            using (var connection = odbcConnection = (OdbcConnection)DbConnection(stringconnection))
+            OdbcConnectionString stringconnection = new OdbcConnectionString(dataConn);
+            // O leitor devolvido fica com a conexão, que se fecha quando ele é fechado
+            var connection = (OdbcConnection)DbConnection(stringconnection);
+            try
             {
-                using (OdbcCommand command = (OdbcCommand)Command(query, odbcConnection))
+                using (OdbcCommand command = (OdbcCommand)Command(query, connection))
                 {
                     //Abre conexão
-                    odbcConnection.Open();
+                    connection.Open();
 
                     //Cria os Parametros
                     foreach (KeyValuePair<string, byte[]> i in parametros)
                         command.Parameters.Add(new OdbcParameter(i.Key, i.Value));
 
                     //Executa
-                    ret = command.ExecuteReader();
+                    ret = command.ExecuteReader(CommandBehavior.CloseConnection);
                 }
+            }
+            catch
+            {
+                connection.Dispose();
+                throw;
             }
             return ret;
         }
@@ -163,14 +188,14 @@ namespace PxLibrary.Providers
         {
             OdbcDataReader ret = null;
 
-            OdbcConnectionString stringconnection = new OdbcConnectionString();
+            OdbcConnectionString stringconnection = new OdbcConnectionString(dataConn);
 
-            using (var connection = odbcConnection = (OdbcConnection)DbConnection(stringconnection))
+            using (var connection = (OdbcConnection)DbConnection(stringconnection))
             {
-                using (OdbcCommand command = (OdbcCommand)Command(parametros.query, odbcConnection))
+                using (OdbcCommand command = (OdbcCommand)Command(parametros.query, connection))
                 {
                     //Abre conexão
-                    odbcConnection.Open();
+                    connection.Open();
 
                     //Parametros dos campos da tabela que esta desbloqueando 
                     //Utilizado no trigger para para gravar o registro
@@ -204,10 +229,10 @@ namespace PxLibrary.Providers
                             case "binary":
                                 byte[] data = null;
 
-                                // With an empty path, valor becomes eight '0'/'1' digits per
-                                // character, for example "A" gives "01000001". A null path throws.
+                                // With an empty path, the UTF-8 bytes of valor are sent. A null
+                                // path throws.
                                 if (item.path.Length == 0)
-                                    command.Parameters.Add(new OdbcParameter(item.coluna, UtilConn.StringToBinary(item.valor)));
+                                    command.Parameters.Add(new OdbcParameter(item.coluna, Encoding.UTF8.GetBytes(item.valor)));
                                 else
                                 {
                                     data = UtilConn.Data.ReadFile(item.path);
@@ -268,16 +293,16 @@ namespace PxLibrary.Providers
 
             OdbcDataAdapter odbcDataAdapter = (OdbcDataAdapter)Adapter();
 
-            OdbcConnectionString stringconnection = new OdbcConnectionString();
+            OdbcConnectionString stringconnection = new OdbcConnectionString(dataConn);
 
-            using (var connection = odbcConnection = (OdbcConnection)DbConnection(stringconnection))
+            using (var connection = (OdbcConnection)DbConnection(stringconnection))
             {
-                using (OdbcCommand odbcCommand = (OdbcCommand)Command(query, odbcConnection))
+                using (OdbcCommand odbcCommand = (OdbcCommand)Command(query, connection))
                 {
                     odbcDataAdapter.SelectCommand = odbcCommand;
                     // The connection is opened explicitly before Fill, and the using block closes
                     // it afterwards.
-                    odbcConnection.Open();
+                    connection.Open();
                     odbcDataAdapter.Fill(ds);
                 }
             }

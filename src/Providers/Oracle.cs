@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.OracleClient;
 using System.Linq;
+using System.Text;
 
 using PxLibrary.Interface;
 using PxLibrary.Models;
@@ -16,13 +17,25 @@ namespace PxLibrary.Providers
 {
     /// <summary>
     /// Provider Oracle. Cada chamada monta a sua conexão pela OraConnectionString, com as
-    /// configurações de UtilConn.Data.Connection. O SQL se refere aos parametros como :coluna.
+    /// configurações do Smart que criou o provider. O SQL se refere aos parametros como :coluna.
     /// </summary>
     [Serializable()]
     internal class Oracle : Connection
     {
         //Criação do Objeto de Connection
         private OracleConnection oracleConnection;
+
+        //Valores de conexão do Smart que criou o provider
+        private DataConn dataConn;
+
+        /// <summary>
+        /// Provider com os valores de conexão recebidos do Smart
+        /// </summary>
+        /// <param name="dataConn">Valores de conexão</param>
+        public Oracle(DataConn dataConn)
+        {
+            this.dataConn = dataConn;
+        }
 
         /// <summary>
         /// Adaptação do comando para a import 
@@ -63,12 +76,12 @@ namespace PxLibrary.Providers
         {
             object ret = null;
 
-            OraConnectionString stringconnection = new OraConnectionString();
-            using (var connection = oracleConnection = (OracleConnection)DbConnection(stringconnection))
+            OraConnectionString stringconnection = new OraConnectionString(dataConn);
+            using (var connection = (OracleConnection)DbConnection(stringconnection))
             {
-                using (OracleCommand command = (OracleCommand)Command(query, oracleConnection))
+                using (OracleCommand command = (OracleCommand)Command(query, connection))
                 {
-                    oracleConnection.Open();
+                    connection.Open();
                     ret = command.ExecuteNonQuery();
                 }
             }
@@ -84,17 +97,24 @@ namespace PxLibrary.Providers
         {
             object ret = null;
 
-            OraConnectionString stringconnection = new OraConnectionString();
-            using (var connection = oracleConnection = (OracleConnection)DbConnection(stringconnection))
+            OraConnectionString stringconnection = new OraConnectionString(dataConn);
+            // O leitor devolvido fica com a conexão, que se fecha quando ele é fechado
+            var connection = (OracleConnection)DbConnection(stringconnection);
+            try
             {
-                using (OracleCommand command = (OracleCommand)Command(query, oracleConnection))
+                using (OracleCommand command = (OracleCommand)Command(query, connection))
                 {
                     //Abre conexão
-                    oracleConnection.Open();
+                    connection.Open();
 
                     //Retorna os dados em ExecuteReader
-                    ret = command.ExecuteReader();
+                    ret = command.ExecuteReader(CommandBehavior.CloseConnection);
                 }
+            }
+            catch
+            {
+                connection.Dispose();
+                throw;
             }
             return ret;
         }
@@ -106,7 +126,7 @@ namespace PxLibrary.Providers
         /// <returns>Object å ser convertido</returns>
         public object ExecuteOpenConnection(string query)
         {
-            OraConnectionString stringconnection = new OraConnectionString();
+            OraConnectionString stringconnection = new OraConnectionString(dataConn);
             oracleConnection = (OracleConnection)this.DbConnection(stringconnection);
 
             oracleConnection.Open();
@@ -124,21 +144,28 @@ namespace PxLibrary.Providers
         {
             object ret = null;
 
-            OraConnectionString stringconnection = new OraConnectionString();
-            using (var connection = oracleConnection = (OracleConnection)DbConnection(stringconnection))
+            OraConnectionString stringconnection = new OraConnectionString(dataConn);
+            // O leitor devolvido fica com a conexão, que se fecha quando ele é fechado
+            var connection = (OracleConnection)DbConnection(stringconnection);
+            try
             {
-                using (OracleCommand command = (OracleCommand)Command(query, oracleConnection))
+                using (OracleCommand command = (OracleCommand)Command(query, connection))
                 {
                     //Abre conexão
-                    oracleConnection.Open();
+                    connection.Open();
 
                     //Cria os Parametros
                     foreach (KeyValuePair<string, byte[]> i in parametros)
                         command.Parameters.Add(new OracleParameter(i.Key, i.Value));
 
                     //Executa
-                    ret = command.ExecuteReader();
+                    ret = command.ExecuteReader(CommandBehavior.CloseConnection);
                 }
+            }
+            catch
+            {
+                connection.Dispose();
+                throw;
             }
             return ret;
         }
@@ -152,14 +179,14 @@ namespace PxLibrary.Providers
         {
             OracleDataReader ret = null;
 
-            OraConnectionString stringconnection = new OraConnectionString();
+            OraConnectionString stringconnection = new OraConnectionString(dataConn);
 
-            using (var connection = oracleConnection = (OracleConnection)DbConnection(stringconnection))
+            using (var connection = (OracleConnection)DbConnection(stringconnection))
             {
-                using (OracleCommand command = (OracleCommand)Command(parametros.query, oracleConnection))
+                using (OracleCommand command = (OracleCommand)Command(parametros.query, connection))
                 {
                     //Abre conexão
-                    oracleConnection.Open();
+                    connection.Open();
 
                     //Parametros dos campos da tabela que esta desbloqueando 
                     //Utilizado no trigger para para gravar o registro
@@ -191,7 +218,7 @@ namespace PxLibrary.Providers
                                 byte[] data = null;
 
                                 if (item.path.Length == 0)
-                                    command.Parameters.Add(new OracleParameter(item.coluna, UtilConn.StringToBinary(item.valor)));
+                                    command.Parameters.Add(new OracleParameter(item.coluna, Encoding.UTF8.GetBytes(item.valor)));
                                 else
                                 {
                                     data = UtilConn.Data.ReadFile(item.path);
@@ -248,14 +275,14 @@ namespace PxLibrary.Providers
             
             OracleDataAdapter oracleDataAdapter = (OracleDataAdapter)this.Adapter();
 
-            OraConnectionString stringconnection = new OraConnectionString();
+            OraConnectionString stringconnection = new OraConnectionString(dataConn);
 
-            using (var connection = oracleConnection = (OracleConnection)this.DbConnection(stringconnection))
+            using (var connection = (OracleConnection)this.DbConnection(stringconnection))
             {
-                using (OracleCommand oracleCommand = (OracleCommand)this.Command(query, oracleConnection))
+                using (OracleCommand oracleCommand = (OracleCommand)this.Command(query, connection))
                 {
                     oracleDataAdapter.SelectCommand = oracleCommand;
-                    oracleConnection.Open();
+                    connection.Open();
                     oracleDataAdapter.Fill(ds); 
                 }
             }

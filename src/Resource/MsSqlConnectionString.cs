@@ -12,6 +12,18 @@ namespace PxLibrary.Resource
     [Serializable()]
     internal class MsSqlConnectionString : ConnectionString
     {
+        //Valores de conexão do Smart que criou a assinatura
+        private DataConn dataConn;
+
+        /// <summary>
+        /// Assinatura com os valores de conexão recebidos
+        /// </summary>
+        /// <param name="dataConn">Valores de conexão</param>
+        public MsSqlConnectionString(DataConn dataConn)
+        {
+            this.dataConn = dataConn;
+        }
+
         /// <summary>
         ///  Montar a assinatura da conexão com a base de dados SqlServer
         /// </summary>
@@ -19,11 +31,10 @@ namespace PxLibrary.Resource
         public string ConnectionString()
         {
             // The parts are concatenated without quoting, so none of the values may contain ';'.
-            // All four values are read from the shared settings each time this is called.
-            return "server=" + UtilConn.Data.Connection.ServerName +
-                ";database=" + UtilConn.Data.Connection.Database +
-                ";UID=" + UtilConn.Data.Connection.UserId +
-                ";PWD=" + UtilConn.Data.Connection.LogPass + ";";
+            return "server=" + dataConn.ServerName +
+                ";database=" + dataConn.Database +
+                ";UID=" + dataConn.UserId +
+                ";PWD=" + dataConn.LogPass + ";";
         }
     }
 }

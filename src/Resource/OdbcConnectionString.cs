@@ -13,6 +13,18 @@ namespace PxLibrary.Resource
     [Serializable()]
     internal class OdbcConnectionString : ConnectionString
     {
+        //Valores de conexão do Smart que criou a assinatura
+        private DataConn dataConn;
+
+        /// <summary>
+        /// Assinatura com os valores de conexão recebidos
+        /// </summary>
+        /// <param name="dataConn">Valores de conexão</param>
+        public OdbcConnectionString(DataConn dataConn)
+        {
+            this.dataConn = dataConn;
+        }
+
         /// <summary>
         /// Montar a assinatura da conexão com a base de dados Odbc
         /// </summary>
@@ -21,9 +33,9 @@ namespace PxLibrary.Resource
         {
             // Values are concatenated without quoting. A ';' inside the DSN, user or password
             // would split the string into extra keywords.
-            return "Dsn=" + UtilConn.Data.Connection.DSN 
-                + ";uid=" + UtilConn.Data.Connection.UserId 
-                + ";pwd=" + UtilConn.Data.Connection.LogPass;
+            return "Dsn=" + dataConn.DSN 
+                + ";uid=" + dataConn.UserId 
+                + ";pwd=" + dataConn.LogPass;
         }
     }
 }

@@ -14,6 +14,18 @@ namespace PxLibrary.Resource
     internal class OraConnectionString : ConnectionString
 
     {
+        //Valores de conexão do Smart que criou a assinatura
+        private DataConn dataConn;
+
+        /// <summary>
+        /// Assinatura com os valores de conexão recebidos
+        /// </summary>
+        /// <param name="dataConn">Valores de conexão</param>
+        public OraConnectionString(DataConn dataConn)
+        {
+            this.dataConn = dataConn;
+        }
+
         /// <summary>
         /// Montar uma assinatura da conexão oracle com os parametros substituiveis enviados 
         /// e retorna uma conexão Oracle
@@ -24,9 +36,9 @@ namespace PxLibrary.Resource
             // Persist Security Info=True keeps the password readable in the connection's
             // ConnectionString after it is opened. Values are not quoted, so they must not contain
             // ';'.
-            return "Data Source=" + UtilConn.Data.Connection.ServerName +
-                ";Persist Security Info=True;User ID=" + UtilConn.Data.Connection.UserId +
-                ";Password=" + UtilConn.Data.Connection.LogPass + ";Unicode=True";
+            return "Data Source=" + dataConn.ServerName +
+                ";Persist Security Info=True;User ID=" + dataConn.UserId +
+                ";Password=" + dataConn.LogPass + ";Unicode=True";
         }
     }
 }
