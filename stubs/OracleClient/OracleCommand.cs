@@ -29,7 +29,7 @@ namespace System.Data.OracleClient
         /// </summary>
         public new OracleDataReader ExecuteReader()
         {
-            return new OracleDataReader(base.ExecuteReader());
+            return ExecuteReader(CommandBehavior.Default);
         }
 
         /// <summary>
