@@ -48,8 +48,7 @@ namespace PxLibrary.Dados
         /// <param name="dsn"></param>
         public Smart(string servername, string userid, string logpass, string databas, string dbms, string dsn)
         {
-            DataConn instance = new DataConn(servername, userid, logpass, databas, dbms, dsn);
-            this.dataConn = instance;
+            this.dataConn = new DataConn(servername, userid, logpass, databas, dbms, dsn);
             Start();
         }
 

@@ -225,8 +225,6 @@ namespace PxLibrary.Providers
                                 break;
 
                             case "binary":
-                                byte[] data = null;
-
                                 // With an empty path, the UTF-8 bytes of valor are sent. A null
                                 // path throws NullReferenceException.
                                 if (item.path.Length == 0)
@@ -235,9 +233,7 @@ namespace PxLibrary.Providers
                                 {
                                     // With a path, the whole file at that path is sent as the
                                     // parameter bytes.
-                                    data = UtilConn.Data.ReadFile(item.path);
-
-                                    command.Parameters.Add(new SqlParameter(item.coluna, data));
+                                    command.Parameters.Add(new SqlParameter(item.coluna, UtilConn.Data.ReadFile(item.path)));
                                 }
 
                                 break;

@@ -227,17 +227,13 @@ namespace PxLibrary.Providers
                                 break;
 
                             case "binary":
-                                byte[] data = null;
-
                                 // With an empty path, the UTF-8 bytes of valor are sent. A null
                                 // path throws.
                                 if (item.path.Length == 0)
                                     command.Parameters.Add(new OdbcParameter(item.coluna, Encoding.UTF8.GetBytes(item.valor)));
                                 else
                                 {
-                                    data = UtilConn.Data.ReadFile(item.path);
-
-                                    command.Parameters.Add(new OdbcParameter(item.coluna, data));
+                                    command.Parameters.Add(new OdbcParameter(item.coluna, UtilConn.Data.ReadFile(item.path)));
                                 }
 
                                 break;

@@ -215,15 +215,11 @@ namespace PxLibrary.Providers
                                 break;
 
                             case "binary":
-                                byte[] data = null;
-
                                 if (item.path.Length == 0)
                                     command.Parameters.Add(new OracleParameter(item.coluna, Encoding.UTF8.GetBytes(item.valor)));
                                 else
                                 {
-                                    data = UtilConn.Data.ReadFile(item.path);
-
-                                    command.Parameters.Add(new OracleParameter(item.coluna, data));
+                                    command.Parameters.Add(new OracleParameter(item.coluna, UtilConn.Data.ReadFile(item.path)));
                                 }
 
                                 break;
