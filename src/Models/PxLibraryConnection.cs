@@ -40,7 +40,7 @@ namespace PxLibrary.Models
         /// A single shared setting for the whole process. Smart does not use it: each instance keeps
         /// its own DataConn and hands it to its provider.
         /// </summary>
-        private DataConn _connectionString;
+        private DataConn _connection;
 
         /// <summary>
         /// Armazena as informaçoes de conexão
@@ -50,11 +50,11 @@ namespace PxLibrary.Models
         {
             get
             {
-                return _connectionString;
+                return _connection;
             }
             set
             {
-                _connectionString = value;
+                _connection = value;
             }
         }
 
@@ -151,9 +151,9 @@ namespace PxLibrary.Models
             // A LogPass entry in the ini file takes precedence over the logpass argument and is
             // decrypted first. The argument is only used when that entry is empty.
             LogPass = (Util.Util.Instance.F_Busca_ini("PXLIBRARY", "LogPass", "").Length > 0) ? Util.Encrypt.DecryptString(Util.Util.Instance.F_Busca_ini("PXLIBRARY", "LogPass", "")) : logpass;
-            Database = databas; //databas
-            DBMS = dbms; //dbms
-            DSN = dsn; //dsn
+            Database = databas;
+            DBMS = dbms;
+            DSN = dsn;
         }
 
         /// <summary>
@@ -161,14 +161,14 @@ namespace PxLibrary.Models
         /// </summary>
         public DataConn(string numero_conexao, string servername, string userid, string logpass, string databas, string dbms, string dsn)
         {
-            ServerName = servername; //servername
-            UserId = userid; //userid
+            ServerName = servername;
+            UserId = userid;
             // The ini key is suffixed with numero_conexao, for example "2" looks up "LogPass2". An
             // empty entry falls back to logpass.
             LogPass = (Util.Util.Instance.F_Busca_ini("PXLIBRARY", ("LogPass" + numero_conexao), "").Length > 0) ? Util.Encrypt.DecryptString(Util.Util.Instance.F_Busca_ini("PXLIBRARY", ("LogPass" + numero_conexao), "")) : logpass;
-            Database = databas; //databas
-            DBMS = dbms; //dbms
-            DSN = dsn; //dsn
+            Database = databas;
+            DBMS = dbms;
+            DSN = dsn;
         }
 
         private DataConn() { }
