@@ -17,7 +17,7 @@ namespace PxLibrary.Tests
     /// Um teste por trabalho do Smart, em cada dbms
     /// </summary>
     [Collection("Bancos")]
-    public class JobsTests
+    public class SmartTests
     {
         [Theory, MemberData(nameof(Bancos.Todos), MemberType = typeof(Bancos))]
         public void Conecta_pelos_dois_construtores(string dbms)
